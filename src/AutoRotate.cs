@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class AutoRotate : MonoBehaviour
+{
+
+    public float rotateSpeed = 10.0f;
+
+	void Start ()
+    {
+        
+	}
+	
+	void Update ()
+    {
+        transform.Rotate(this.transform.up * rotateSpeed);
+	}
+}

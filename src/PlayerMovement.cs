@@ -1,0 +1,296 @@
+using UnityEngine;
+
+public class PlayerMovement : MonoBehaviour
+{
+    public float keyDelay = 0.2f;
+
+    private bool swiping;
+    private bool moveComplete;
+    private bool keyMove;
+
+    private bool up;
+    private bool down;
+    private bool left;
+    private bool right;
+    private Vector3 smp;
+    private Vector3 emp;
+
+    private SpriteRenderer sr;
+
+    private int tileX;
+    private int tileY;
+
+    private GridManager GridMan;
+
+    private float timer;
+
+    private bool weaponEquipped;
+    private bool fire;
+    private Weapon myWeapon;
+    private bool canControl;
+    private WeaponLasers w;
+
+    void Start()
+    {
+        sr = this.gameObject.GetComponent<SpriteRenderer>();
+        GridMan = FindObjectOfType<GridManager>();
+        tileX = 4;
+        canControl = true;
+    }
+
+    void Update()
+    {
+        if (canControl)
+        {
+
+            if (swiping)
+            {
+                if (sr != null)
+                {
+                    sr.color = Color.green;
+                }
+                moveComplete = false;
+                up = down = left = right = false;
+            }
+            else
+            {
+                if (!moveComplete)
+                {
+                    if (sr != null)
+                    {
+                        sr.color = Color.black;
+                    }
+                    float dis = Vector3.Distance(smp, emp);
+                    if (dis > (transform.localScale.x / 2))
+                    {
+                        float deltaY = emp.y - smp.y;
+                        float deltaX = emp.x - smp.x;
+                        if (deltaY > 0.5f)
+                        {
+                            up = true;
+                            down = false;
+                        }
+                        else if (deltaY < -0.5f)
+                        {
+                            up = false;
+                            down = true;
+                        }
+                        else
+                        {
+                            up = down = false;
+                        }
+
+                        if (deltaX > 0.5f)
+                        {
+                            left = false;
+                            right = true;
+                        }
+                        else if (deltaX < -0.5f)
+                        {
+                            left = true;
+                            right = false;
+                        }
+                        else
+                        {
+                            left = right = false;
+                        }
+
+                        int mx = tileY;
+                        int my = tileX;
+
+                        if (up == true)
+                        {
+                            mx++;
+                        }
+                        if (down == true)
+                        {
+                            mx--;
+                        }
+                        if (right == true)
+                        {
+                            my++;
+                        }
+                        if (left == true)
+                        {
+                            my--;
+                        }
+
+                        if (GridMan != null)
+                        {
+                            if (GridMan.CheckTile(my, mx) == false)
+                            {
+                                Tile assign = GridMan.GetTile(my, mx);
+
+                                if (assign != null)
+                                {
+                                    Vector3 pos = assign.GetPosition();
+                                    pos.z = transform.position.z;
+                                    transform.position = pos;
+                                }
+                            }
+                        }
+                    }
+                    moveComplete = true;
+                }
+            }
+
+
+            if (!keyMove)
+            {
+                if (Time.timeSinceLevelLoad > timer)
+                {
+                    if (Input.GetKeyUp(KeyCode.LeftArrow) || Input.GetKeyUp(KeyCode.A))
+                    {
+                        left = true;
+                        right = false;
+                    }
+                    else
+                    {
+                        if (Input.GetKeyUp(KeyCode.RightArrow) || Input.GetKeyUp(KeyCode.D))
+                        {
+                            right = true;
+                            left = false;
+                        }
+                        else
+                        {
+                            if (Input.GetKeyUp(KeyCode.UpArrow) || Input.GetKeyUp(KeyCode.W))
+                            {
+                                up = true;
+                                down = false;
+                            }
+                            else
+                            {
+                                if (Input.GetKeyUp(KeyCode.DownArrow) || Input.GetKeyUp(KeyCode.S))
+                                {
+                                    up = false;
+                                    down = true;
+                                }
+                            }
+                        }
+                    }
+
+                    {
+                        int mx = tileY;
+                        int my = tileX;
+
+                        if (up == true)
+                        {
+                            mx++;
+                        }
+                        if (down == true)
+                        {
+                            mx--;
+                        }
+                        if (right == true)
+                        {
+                            my++;
+                        }
+                        if (left == true)
+                        {
+                            my--;
+                        }
+
+                        if (up || down || left || right)
+                        {
+                            if (GridMan != null)
+                            {
+                                if (GridMan.CheckTile(my, mx) == false)
+                                {
+                                    Tile assign = GridMan.GetTile(my, mx);
+
+                                    if (assign != null)
+                                    {
+                                        Vector3 pos = assign.GetPosition();
+                                        pos.z = transform.position.z;
+                                        transform.position = pos;
+                                    }
+                                }
+                            }
+
+                            timer = Time.timeSinceLevelLoad + keyDelay;
+                            up = down = left = right = false;
+                            keyMove = true;
+                        }
+                    }
+                }
+            }
+
+            // 3DWeaponFireController stuffs here.
+            if (Input.GetMouseButton(0) && swiping == false)
+            {
+                fire = true;
+            }
+
+            if (fire)
+            {
+                if (GetWeaponEquipped())
+                {
+                    w = myWeapon.DisplayClosestLaser();
+
+                }
+
+                if (Input.GetMouseButtonUp(0) && w != null)
+                {
+                    myWeapon.FireSetLaser(w);
+                    fire = false;
+                }
+            }
+            // End 3DWeaponFireController stuff.
+		}
+
+        if( GridMan != null )
+        {
+            if( GridMan.GetTile( tileX, tileY ) == null )
+            {
+                canControl = false;
+                GridMan.SetGridComplete( false );
+                FindObjectOfType<GameManager>().SetFail( true );
+            }
+        }
+    }
+
+    void OnMouseDown()
+    {
+        swiping = true;
+        smp = realMousePosition();
+    }
+
+    void OnMouseUp()
+    {
+        swiping = false;
+        emp = realMousePosition();
+    }
+
+    Vector3 realMousePosition()
+    {
+        return Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
+    }
+
+    public void SetOccupiedTile(int a, int b)
+    {
+        tileX = a;
+        tileY = b;
+        keyMove = false;
+    }
+
+    public void SetWeaponEquipped(bool b, Weapon w)
+    {
+        weaponEquipped = b;
+        myWeapon = w;
+    }
+
+    public bool GetWeaponEquipped()
+    {
+        return weaponEquipped;
+    }
+
+    public Weapon GetWeapon()
+    {
+        return myWeapon;
+    }
+
+    public void SetControl(bool c)
+    {
+        canControl = c;
+    }
+}

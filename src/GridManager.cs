@@ -155,12 +155,13 @@ public class GridManager : MonoBehaviour
         {
             for (int h = 0; h < GridHeight; h++)
             {
-                if (tiles[w, h].GetOccupied() == false)
+                if (tiles[w, h] != null && tiles[w, h].GetOccupied() == false)
                 {
                     clearTileCount++;
                 }
             }
         }
+        UIScreenManager.Instance().NotifyDataUpdated("clearTileCount", clearTileCount);
     }
 
     public void SetGridComplete(bool g)

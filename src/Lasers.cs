@@ -40,7 +40,7 @@ public class Lasers : MonoBehaviour
     {
         if (c.tag == "Player")
         {
-            c.gameObject.GetComponent<PlayerMovement3D>().SetControl(false);
+            c.gameObject.GetComponent<PlayerMovement>().SetControl(false);
 
             if (parentEnemy)
             {

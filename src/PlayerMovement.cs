@@ -124,7 +124,7 @@ public class PlayerMovement : MonoBehaviour
                                 if (assign != null)
                                 {
                                     Vector3 pos = assign.GetPosition();
-                                    pos.z = transform.position.z;
+                                    pos.y = transform.position.y;
                                     transform.position = pos;
                                 }
                             }
@@ -201,7 +201,7 @@ public class PlayerMovement : MonoBehaviour
                                     if (assign != null)
                                     {
                                         Vector3 pos = assign.GetPosition();
-                                        pos.z = transform.position.z;
+                                        pos.y = transform.position.y;
                                         transform.position = pos;
                                     }
                                 }

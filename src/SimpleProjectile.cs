@@ -70,6 +70,8 @@ public class SimpleProjectile : MonoBehaviour {
                 {
                     transform.position = hitInfo[i].point;
                     localVelocity = Vector3.zero;
+                    didHit = true;
+                    break;
                 }
             }
         }

@@ -90,7 +90,7 @@ public class Tile : MonoBehaviour {
         SetOccupied(true);
 
         // send tile assssinment to player
-        c.gameObject.GetComponent<PlayerMovement3D>().SetOccupiedTile(x, y);
+        c.gameObject.GetComponent<PlayerMovement>().SetOccupiedTile(x, y);
       }
 
       if (c.tag == "Enemy") {

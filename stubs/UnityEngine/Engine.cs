@@ -138,9 +138,9 @@ namespace UnityEngine
 
         static void Mouse()
         {
-            Camera cam = Camera.main;
-            if (Input.mouseHeld && !wasHeld && cam)
+            if (Input.mouseHeld && !wasHeld && Camera.main)
             {
+                Camera cam = Camera.main;
                 RaycastHit[] hits = Physics.RaycastAll(cam.ScreenToWorldPoint(Input.mousePosition), cam.transform.forward, 1000);
                 pressed = hits.Length > 0 ? hits[0].collider.gameObject : null;
                 if (pressed)

@@ -184,6 +184,7 @@ public static class Program
         player.AddComponent<PlayerMovement>();
 
         GameObject cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
         SmoothFollowCamera follow = cam.AddComponent<SmoothFollowCamera>();
         follow.Target = player.transform;
         follow.Offset = new Vector3(0, 7, -7);

@@ -12,6 +12,6 @@ public class AutoRotate : MonoBehaviour
 	
 	void Update ()
     {
-        transform.Rotate(this.transform.up * rotateSpeed);
+        transform.Rotate(Vector3.up * rotateSpeed * Time.deltaTime);
 	}
 }

@@ -36,6 +36,11 @@ public class Lasers : MonoBehaviour
         CheckCol(c);
     }
 
+    void OnTriggerExit(Collider c)
+    {
+        Enemies.Remove(c.gameObject.GetComponent<Enemy>());
+    }
+
     void CheckCol(Collider c)
     {
         if (c.tag == "Player")
@@ -61,7 +66,7 @@ public class Lasers : MonoBehaviour
 
         if (c.tag == "Enemy")
         {
-            if (c.gameObject.GetComponent<Enemy>().onScreen)
+            if (c.gameObject.GetComponent<Enemy>().onScreen && !Enemies.Contains(c.gameObject.GetComponent<Enemy>()))
             {
                 Enemies.Add(c.gameObject.GetComponent<Enemy>());
             }
@@ -82,7 +87,10 @@ public class Lasers : MonoBehaviour
         if( projectilePrefab )
         {
             GameObject pr = (GameObject)(Instantiate( projectilePrefab, transform.position, transform.rotation ));
-            pr.GetComponent< SimpleProjectile >().SetOwner( parentEnemy.gameObject );
+            if( parentEnemy )
+            {
+                pr.GetComponent< SimpleProjectile >().SetOwner( parentEnemy.gameObject );
+            }
         }
 
         Enemy[] hitEnemies = Enemies.ToArray();

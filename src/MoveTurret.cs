@@ -35,7 +35,7 @@ public class MoveTurret : MonoBehaviour
                 {
                     Vector3 temp = targetPos;
 
-                    if (moveUnit >= maxUnits)
+                    if (moveUnit >= maxUnits - 1)
                     {
                         swap = true;
                     }

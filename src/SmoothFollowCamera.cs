@@ -18,7 +18,7 @@ public class SmoothFollowCamera : MonoBehaviour
 	void Update ()
     {
         GetTargetPosition();
-        transform.position = Vector3.Slerp(transform.position, targetPosition, Time.deltaTime * followSpeed);
+        transform.position = Vector3.Lerp(transform.position, targetPosition, Time.deltaTime * followSpeed);
 	}
 
     void GetTargetPosition()

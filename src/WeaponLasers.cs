@@ -15,9 +15,14 @@ public class WeaponLasers : MonoBehaviour
         CheckCol(c);
     }
 
+    void OnTriggerExit(Collider c)
+    {
+        Enemies.Remove(c.gameObject.GetComponent<Enemy>());
+    }
+
     void CheckCol(Collider c)
     {
-        if (c.tag == "Enemy")
+        if (c.tag == "Enemy" && !Enemies.Contains(c.gameObject.GetComponent<Enemy>()))
         {
             Enemies.Add(c.gameObject.GetComponent<Enemy>());
         }

@@ -210,7 +210,7 @@ public class GameTests
         AutoRotate[] explosions = Object.FindObjectsOfType<AutoRotate>();
         Assert.Equal(2, explosions.Length);
         Vector3 before = explosions[0].transform.forward;
-        Engine.Frame();
+        Play("wait 0.5");
         Assert.NotEqual(before.ToString(), explosions[0].transform.forward.ToString());
         Assert.Equal(Vector3.up.ToString(), explosions[0].transform.up.ToString());
         SimpleProjectile shot = Assert.Single(Object.FindObjectsOfType<SimpleProjectile>());
@@ -225,6 +225,25 @@ public class GameTests
         Play("wait 0.5", "drag 400 400 400 410", "wait 2");
         Assert.True(enemies[1] == null);
         Assert.True(enemies[2] != null && !enemies[2].IsDeadOrDying());
+    }
+
+    [Fact]
+    public void BeamsSpareAnEnemyThatHasLeftThem()
+    {
+        Begin("w", "w", "w");
+        enemies[2].transform.position = new Vector3(1, 0.6f, 5);
+        Play("wait 1", "w", "d");
+        Assert.True(Find<GameManager>().FailPanel.activeSelf);
+        Assert.False(enemies[2].IsDeadOrDying());
+
+        Begin("w");
+        Program.Mouse(true, 500, 300);
+        enemies[2].transform.position = new Vector3(1, 0.6f, 1);
+        Program.Mouse(true, 500, 300);
+        enemies[2].transform.position = new Vector3(-2, 0.6f, 5);
+        Program.Mouse(true, 500, 300);
+        Program.Mouse(false, 500, 300);
+        Assert.False(enemies[2].IsDeadOrDying());
     }
 
     [Fact]

@@ -7,7 +7,14 @@ namespace UnityEngine
     {
         public float orthographicSize = 5;
 
-        public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
+        public static Camera main
+        {
+            get
+            {
+                GameObject[] tagged = GameObject.FindGameObjectsWithTag("MainCamera");
+                return tagged.Length > 0 ? tagged[0].GetComponent<Camera>() : null;
+            }
+        }
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {

@@ -44,17 +44,9 @@ namespace UnityEngine
             return m <= maxDelta || m == 0 ? target : current + d / m * maxDelta;
         }
 
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
-            t = Math.Clamp(t, 0, 1);
-            float la = a.magnitude, lb = b.magnitude;
-            float angle = (float)Math.Acos(Math.Clamp(Dot(a.normalized, b.normalized), -1, 1));
-            if (la == 0 || lb == 0 || angle < 1e-4f)
-            {
-                return a + (b - a) * t;
-            }
-            Vector3 dir = (a.normalized * (float)Math.Sin((1 - t) * angle) + b.normalized * (float)Math.Sin(t * angle)) / (float)Math.Sin(angle);
-            return dir * (la + (lb - la) * t);
+            return a + (b - a) * Math.Clamp(t, 0, 1);
         }
 
         public override string ToString()

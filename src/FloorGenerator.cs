@@ -56,7 +56,7 @@ public class FloorGenerator : MonoBehaviour
                 {
                     float widthOffset = (width / 2f);
                     Vector3 pos = new Vector3( x - widthOffset, 0, z );
-                    GameObject g = Instantiate( FloorPlate, pos, Quaternion.identity ) as GameObject;
+                    GameObject g = Instantiate( FloorPlate, pos, Quaternion.identity );
                     
                     if( darkTile != null && lightTile != null )
 					{

@@ -77,14 +77,14 @@ public class GridManager : MonoBehaviour
                     pos.x = pos.x - (GridWidth / 2);
                     if (h == GridHeight - 1 && (w == GridWidth / 2))
                     {
-                        tiles[w, h] = Instantiate(EndStairs, pos, Quaternion.identity) as Tile;
+                        tiles[w, h] = Instantiate(EndStairs, pos, Quaternion.identity);
                         tiles[w, h].GetComponent<EndStairs>().LevelToLoad = nextlevel;
                         tiles[w, h].SetAssignment(w, h);
                         tiles[w, h].transform.parent = this.transform;
                     }
                     else
                     {
-                        tiles[w, h] = Instantiate(GridTile, pos, Quaternion.identity) as Tile;
+                        tiles[w, h] = Instantiate(GridTile, pos, Quaternion.identity);
                         tiles[w, h].SetAssignment(w, h);
                     }
                     

@@ -86,7 +86,7 @@ public class Lasers : MonoBehaviour
 
         if( projectilePrefab )
         {
-            GameObject pr = (GameObject)(Instantiate( projectilePrefab, transform.position, transform.rotation ));
+            GameObject pr = Instantiate( projectilePrefab, transform.position, transform.rotation );
             if( parentEnemy )
             {
                 pr.GetComponent< SimpleProjectile >().SetOwner( parentEnemy.gameObject );

@@ -30,12 +30,7 @@ public class Tile : MonoBehaviour {
   }
 
   void Clear() {
-
-    if (GetOccupied()) {
-      SetOccupied(false);
-    } else {
-      SetOccupied(false);
-    }
+    SetOccupied(false);
   }
 
   public void SetOccupied(bool o) {
@@ -52,11 +47,7 @@ public class Tile : MonoBehaviour {
   }
 
   public Vector3 GetPosition() {
-    Vector3 temp;
-
-    temp = this.gameObject.transform.position;
-
-    return temp;
+    return transform.position;
   }
 
   public void SetDeath(bool d) {

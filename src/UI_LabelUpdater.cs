@@ -22,8 +22,7 @@ public class UI_LabelUpdater : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(defaultString))
             {
-                string t = string.Format(defaultString, value);
-                myLabel.text = t;
+                myLabel.text = string.Format(defaultString, value);
             }
             else
             {

@@ -12,8 +12,8 @@ public class PlayerMovement : MonoBehaviour
     private bool down;
     private bool left;
     private bool right;
-    private Vector3 smp;
-    private Vector3 emp;
+    private Vector3 swipeStart;
+    private Vector3 swipeEnd;
 
     private SpriteRenderer sr;
 
@@ -28,7 +28,7 @@ public class PlayerMovement : MonoBehaviour
     private bool fire;
     private Weapon myWeapon;
     private bool canControl;
-    private WeaponLasers w;
+    private WeaponLasers closestLaser;
 
     void Start()
     {
@@ -60,11 +60,11 @@ public class PlayerMovement : MonoBehaviour
                     {
                         sr.color = Color.black;
                     }
-                    float dis = Vector3.Distance(smp, emp);
+                    float dis = Vector3.Distance(swipeStart, swipeEnd);
                     if (dis > (transform.localScale.x / 2))
                     {
-                        float deltaY = emp.y - smp.y;
-                        float deltaX = emp.x - smp.x;
+                        float deltaY = swipeEnd.y - swipeStart.y;
+                        float deltaX = swipeEnd.x - swipeStart.x;
                         if (deltaY > 0.5f)
                         {
                             up = true;
@@ -95,31 +95,31 @@ public class PlayerMovement : MonoBehaviour
                             left = right = false;
                         }
 
-                        int mx = tileY;
-                        int my = tileX;
+                        int my = tileY;
+                        int mx = tileX;
 
                         if (up == true)
                         {
-                            mx++;
+                            my++;
                         }
                         if (down == true)
                         {
-                            mx--;
+                            my--;
                         }
                         if (right == true)
                         {
-                            my++;
+                            mx++;
                         }
                         if (left == true)
                         {
-                            my--;
+                            mx--;
                         }
 
                         if (GridMan != null)
                         {
-                            if (GridMan.CheckTile(my, mx) == false)
+                            if (GridMan.CheckTile(mx, my) == false)
                             {
-                                Tile assign = GridMan.GetTile(my, mx);
+                                Tile assign = GridMan.GetTile(mx, my);
 
                                 if (assign != null)
                                 {
@@ -170,33 +170,33 @@ public class PlayerMovement : MonoBehaviour
                     }
 
                     {
-                        int mx = tileY;
-                        int my = tileX;
+                        int my = tileY;
+                        int mx = tileX;
 
                         if (up == true)
                         {
-                            mx++;
+                            my++;
                         }
                         if (down == true)
                         {
-                            mx--;
+                            my--;
                         }
                         if (right == true)
                         {
-                            my++;
+                            mx++;
                         }
                         if (left == true)
                         {
-                            my--;
+                            mx--;
                         }
 
                         if (up || down || left || right)
                         {
                             if (GridMan != null)
                             {
-                                if (GridMan.CheckTile(my, mx) == false)
+                                if (GridMan.CheckTile(mx, my) == false)
                                 {
-                                    Tile assign = GridMan.GetTile(my, mx);
+                                    Tile assign = GridMan.GetTile(mx, my);
 
                                     if (assign != null)
                                     {
@@ -225,13 +225,13 @@ public class PlayerMovement : MonoBehaviour
             {
                 if (GetWeaponEquipped())
                 {
-                    w = myWeapon.DisplayClosestLaser();
+                    closestLaser = myWeapon.DisplayClosestLaser();
 
                 }
 
-                if (Input.GetMouseButtonUp(0) && w != null)
+                if (Input.GetMouseButtonUp(0) && closestLaser != null)
                 {
-                    myWeapon.FireSetLaser(w);
+                    myWeapon.FireSetLaser(closestLaser);
                     fire = false;
                 }
             }
@@ -252,13 +252,13 @@ public class PlayerMovement : MonoBehaviour
     void OnMouseDown()
     {
         swiping = true;
-        smp = realMousePosition();
+        swipeStart = realMousePosition();
     }
 
     void OnMouseUp()
     {
         swiping = false;
-        emp = realMousePosition();
+        swipeEnd = realMousePosition();
     }
 
     Vector3 realMousePosition()

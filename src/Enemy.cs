@@ -177,10 +177,10 @@ public class Enemy : MonoBehaviour
         return Vector3.SqrMagnitude(a - b) < p;
     }
 
-    public void SetOccupiedTile( int a, int b )
+    public void SetOccupiedTile( int x, int y )
     {
-        tileX = a;
-        tileY = b;
+        tileX = x;
+        tileY = y;
     }
 
     public void FireAllWeaponVisuals(bool guideOn)

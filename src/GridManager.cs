@@ -128,24 +128,24 @@ public class GridManager : MonoBehaviour
             return true;
     }
 
-    public Tile GetTile(int a, int b)
+    public Tile GetTile(int x, int y)
     {
-        if( a < GridWidth && b < GridHeight && a > -1 && b > -1 ) 
-            return tiles[a, b];
+        if( x < GridWidth && y < GridHeight && x > -1 && y > -1 ) 
+            return tiles[x, y];
 
         return null;
     }
 
-    public void SetTileOccupied( int a, int b )
+    public void SetTileOccupied( int x, int y )
     {
-        if( a < GridWidth && b < GridHeight && a > -1 && b > -1 && tiles[a, b] != null)
-            tiles[a, b].SetOccupied( true );
+        if( x < GridWidth && y < GridHeight && x > -1 && y > -1 && tiles[x, y] != null)
+            tiles[x, y].SetOccupied( true );
     }
 
-    public void ClearTile(int a, int b)
+    public void ClearTile(int x, int y)
     {
-        if (a < GridWidth && b < GridHeight && a > -1 && b > -1 && tiles[a, b] != null)
-            tiles[a, b].clear = true;
+        if (x < GridWidth && y < GridHeight && x > -1 && y > -1 && tiles[x, y] != null)
+            tiles[x, y].clear = true;
     }
 
     void ClearTileCount()

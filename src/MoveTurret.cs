@@ -80,7 +80,7 @@ public class MoveTurret : MonoBehaviour
         }
     }
 
-    bool V3E(Vector3 a, Vector3 b, float p)
+    bool Vector3Equals(Vector3 a, Vector3 b, float p)
     {
         return Vector3.SqrMagnitude(a - b) < p;
     }

@@ -266,10 +266,10 @@ public class PlayerMovement : MonoBehaviour
         return Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
     }
 
-    public void SetOccupiedTile(int a, int b)
+    public void SetOccupiedTile(int x, int y)
     {
-        tileX = a;
-        tileY = b;
+        tileX = x;
+        tileY = y;
         keyMove = false;
     }
 

@@ -22,7 +22,7 @@ public class Tile : MonoBehaviour {
     }
 
     if (death) {
-      if (V3Equals(transform.localScale, Vector3.zero, .0001f)) {
+      if (Vector3Equals(transform.localScale, Vector3.zero, .0001f)) {
         Destroy(gameObject);
       } else
         transform.localScale = Vector3.MoveTowards(transform.localScale, Vector3.zero, Time.deltaTime * 2);
@@ -91,7 +91,7 @@ public class Tile : MonoBehaviour {
     }
   }
 
-  bool V3Equals (Vector3 a, Vector3 b, float p) {
+  bool Vector3Equals (Vector3 a, Vector3 b, float p) {
     return ((a - b).sqrMagnitude < p);
   }
 }

@@ -9,13 +9,13 @@ public class Lasers : MonoBehaviour
 
     private PlayerMovement plyr;
 
-    private GridManager GM;
+    private GridManager gridManager;
 
     private Enemy parentEnemy;
 
     void Start()
     {
-        GM = FindObjectOfType<GridManager>();
+        gridManager = FindObjectOfType<GridManager>();
 
         Enemies = new List<Enemy>(); 
 
@@ -56,9 +56,9 @@ public class Lasers : MonoBehaviour
                 Debug.Log("Error: Laser fired with no enemy parent.");
             }
 
-            if (GM != null)
+            if (gridManager != null)
             {
-                GM.SetGridComplete(false);
+                gridManager.SetGridComplete(false);
             }
 
             FindObjectOfType<ButtonActions>().Lose();

@@ -215,7 +215,6 @@ public class PlayerMovement : MonoBehaviour
                 }
             }
 
-            // 3DWeaponFireController stuffs here.
             if (Input.GetMouseButton(0) && swiping == false)
             {
                 fire = true;
@@ -235,7 +234,6 @@ public class PlayerMovement : MonoBehaviour
                     fire = false;
                 }
             }
-            // End 3DWeaponFireController stuff.
 		}
 
         if( GridMan != null )

@@ -80,7 +80,7 @@ public class Tile : MonoBehaviour {
         // set occupied
         SetOccupied(true);
 
-        // send tile assssinment to player
+        // send tile assignment to player
         c.gameObject.GetComponent<PlayerMovement>().SetOccupiedTile(x, y);
       }
 

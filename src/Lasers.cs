@@ -66,9 +66,10 @@ public class Lasers : MonoBehaviour
 
         if (c.tag == "Enemy")
         {
-            if (c.gameObject.GetComponent<Enemy>().onScreen && !Enemies.Contains(c.gameObject.GetComponent<Enemy>()))
+            Enemy enemy = c.gameObject.GetComponent<Enemy>();
+            if (enemy.onScreen && !Enemies.Contains(enemy))
             {
-                Enemies.Add(c.gameObject.GetComponent<Enemy>());
+                Enemies.Add(enemy);
             }
         }
     }

@@ -22,9 +22,13 @@ public class WeaponLasers : MonoBehaviour
 
     void CheckCol(Collider c)
     {
-        if (c.tag == "Enemy" && !Enemies.Contains(c.gameObject.GetComponent<Enemy>()))
+        if (c.tag == "Enemy")
         {
-            Enemies.Add(c.gameObject.GetComponent<Enemy>());
+            Enemy enemy = c.gameObject.GetComponent<Enemy>();
+            if (!Enemies.Contains(enemy))
+            {
+                Enemies.Add(enemy);
+            }
         }
     }
 
